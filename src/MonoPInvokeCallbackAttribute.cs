@@ -1,0 +1,10 @@
+using System;
+
+
+public sealed class MonoPInvokeCallbackAttribute : Attribute
+{
+/// <summary>
+/// The type argument is ignored; the attribute carries no data.
+/// </summary>
+public MonoPInvokeCallbackAttribute(Type type) { }
+}
