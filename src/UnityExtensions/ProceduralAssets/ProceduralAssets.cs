@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zaltabex.Utilities.Extensions;
 
 namespace UnityExtensions.ProceduralAssets {
 	/// <summary>

@@ -67,7 +67,7 @@ namespace Zaltabex.Core
             var flurryNode = NodesController.GetExistingNodeOrCreateNew<SocialMetricsNode>();
             string flurryKey = string.Empty;
             #if UNITY_IOS
-            flurryKey = SeparatedKeeper.FlurryAppKeyIOS;
+            flurryKey = SeparatedKeeper.FlurryAppKeyiOS;
             #elif UNITY_ANDROID
             flurryKey = SeparatedKeeper.FlurryAppKeyAndroid;
             #endif
@@ -293,16 +293,16 @@ namespace Zaltabex.Core
                 onVisibleAreaChangedInPixels: onVisibleAreaChangedInPixels,
                 onShowGalleryButtonPressed: onShowGalleryButtonPressed, 
                 onRecordVideoButtonPressed: onRecordVideoButtonPressed,
-                animations: disciplineSelected.animations,
-                initializeWithAnimationByID: animationToSelectInPediaByDefault,
+                animationsAvailable: disciplineSelected.animations,
+                animationToSelectByDefault: animationToSelectInPediaByDefault,
                 globalStartPose: globalStartPose,
-                queueAvailable: disciplineSelected.AnimationsCanBeQueued,
+                canBeQueued: disciplineSelected.AnimationsCanBeQueued,
                 useGroups: useGroups,
-                initiateTutorial: !dataStorageNode.TutorialCompletedFlag,
+                showTutorial: !dataStorageNode.TutorialCompletedFlag,
                 tutorialStartManually: _tutorialStartManually,
-                animationIDsInTutorial: disciplineSelected.tutorialAnimationIDs.ToArray(),
+                tutorialAnimationIDs: disciplineSelected.tutorialAnimationIDs.ToArray(),
                 useSHD: UseSHD,
-                useVideoPlayer: useVideoPlayer);
+                showVideoPlayerControls: useVideoPlayer);
 
             dataStorageNode.TutorialCompletedFlag = true;
 

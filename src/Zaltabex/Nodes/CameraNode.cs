@@ -143,8 +143,8 @@ namespace Zaltabex.Nodes
 			float touchDistance = 1;
 
 			// Mouse presses are grabbed at Begin so later Hold events keep belonging to this node.
-			ScreenHits.FindAll(x => x.HitType == HitTypes.Mouse0 && x.HitPhase == HitPhases.Begin).ForEach(x => x.Grab(this));
-			ScreenHit hit0Begin = ScreenHits.Find(x => x.HitType == HitTypes.Mouse0 && x.HitPhase == HitPhases.Hold && x.HitGrabber == this);
+			ScreenHits.FindAll(x => x.HitType == HitTypes.MouseLeft && x.HitPhase == HitPhases.Begin).ForEach(x => x.Grab(this));
+			ScreenHit hit0Begin = ScreenHits.Find(x => x.HitType == HitTypes.MouseLeft && x.HitPhase == HitPhases.Hold && x.HitGrabber == this);
 
 			if (hit0Begin != null)
 			{

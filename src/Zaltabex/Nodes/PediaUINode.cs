@@ -576,7 +576,7 @@ namespace Zaltabex.Nodes
 		public void HandleUserInputs (List<ScreenHit> ScreenHits, List<KeyboardHit> KeyboardHits)
 		{
 			//let's not handle this completly, we just care about one UI detector
-			ScreenHits.FindAll(x => (x.HitType == HitTypes.Click 
+			ScreenHits.FindAll(x => (x.HitType == HitTypes.MouseLeft 
 				|| x.HitType == HitTypes.Touch 
 				|| x.HitType == HitTypes.MouseScrollWheel)
 				&& x.HitPhase == HitPhases.Begin).ForEach(x => 

@@ -152,7 +152,7 @@ namespace Zaltabex.Nodes
 		{
 			// delete that element + one before if it is a primary animation
 			
-			int fromIndex = queue.FindLastIndex(index - 1, index, x => !x.secondary) + 1;
+			int fromIndex = index > 0 ? queue.FindLastIndex(index - 1, index, x => !x.secondary) + 1 : 0;
 
 			if (fromIndex < queue.Count) {
 						queue.RemoveRange (fromIndex, queue.Count - fromIndex);

@@ -7,7 +7,7 @@ namespace Zaltabex.Nodes {
         public static string FlurryApiKey;
         string FacebookAppId;
 
-        public SocialMetricsNode() : base(typeof(SocialMetricsNode)) { }  
+        public SocialMetricsNode() { }  
         internal void Initialize(string flurryApiKey , string FacebookAppId)
         {
             SocialMetricsNode.FlurryApiKey = flurryApiKey;

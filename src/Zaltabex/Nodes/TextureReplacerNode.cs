@@ -18,7 +18,7 @@ namespace Zaltabex.Nodes
         const string LocalFileNameToStoreTexturesList = "TexturesList.lst";
         string textureListURL;
         bool jobFinished = false;
-        public TextureReplacerNode() : base(typeof(TextureReplacerNode))
+        public TextureReplacerNode()
         {
 
         }

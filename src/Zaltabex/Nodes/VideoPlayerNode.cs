@@ -1,4 +1,4 @@
-using Zaltabex.Core.Engine;
+using static Zaltabex.Core.Engine;
 using Zaltabex.VideoPlayer;
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace Zaltabex.Nodes
         Action onSceneRedraw;
         string currentDiscipline;
         string[] queue;
-        public VideoPlayerNode() : base(typeof(VideoPlayerNode)) 
+        public VideoPlayerNode() 
         {
            
         }
@@ -90,7 +90,7 @@ namespace Zaltabex.Nodes
 
         public void HandleUserInputs(List<ScreenHit> ScreenHits, List<KeyboardHit> KeyboardHits)
         {
-            ScreenHits.FindAll(x => ((x.HitType == HitTypes.MouseButtonLeft || x.HitType == HitTypes.Touch || x.HitType == HitTypes.MouseScrollWheel) && x.HitPhase == HitPhases.Begin))
+            ScreenHits.FindAll(x => ((x.HitType == HitTypes.MouseLeft || x.HitType == HitTypes.Touch || x.HitType == HitTypes.MouseScrollWheel) && x.HitPhase == HitPhases.Begin))
                 .ForEach( x => {
                     if (Physics.Raycast(cam.ScreenPointToRay(x.ScreenPositionCurrent), 100,256))
                     {

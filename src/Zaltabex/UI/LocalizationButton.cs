@@ -1,4 +1,4 @@
-using Zaltabex.Core.Engine;
+using static Zaltabex.Core.Engine;
 using UnityEngine;
 
 namespace Zaltabex.UI

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zaltabex.Core.Engine;
+using static Zaltabex.Core.Engine;
 using Zaltabex.Keepers;
 using Zaltabex.Lists;
 using Zaltabex.Nodes;

@@ -1,4 +1,4 @@
-using Zaltabex.Core.Engine;
+using static Zaltabex.Core.Engine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -151,7 +151,7 @@ namespace Zaltabex.UI
 		/// Returns the matching block or null when the name is empty or absent; without select, the
 		/// block becomes the tracked selection but its Select is not called.
 		/// </summary>
-		public SaveBlock ScrollToSaveBlock(string savename, bool instant, bool select)
+		public SaveBlock ScrollToSaveBlock(string savename, bool instant, bool select = false)
 		{
 			if (string.IsNullOrEmpty(savename))
 			{
