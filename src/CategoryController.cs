@@ -82,9 +82,8 @@ public class CategoryController : MonoBehaviour
         }
         else
         {
-            // Assumes at least one real category exists; with only view_all, index 1 is out of
-            // range.
-            popupList.value = Zaltabex.VideoPlayer.PlayerAPI.GetLocalization(_categoryNames[1]);
+            // The single real category, or view_all once the last one has emptied.
+            popupList.value = Zaltabex.VideoPlayer.PlayerAPI.GetLocalization(_categoryNames[_categoryNames.Count - 1]);
         }
 
         SetCurrentSelectionForced(popupList.value);

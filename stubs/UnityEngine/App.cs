@@ -180,6 +180,8 @@ namespace UnityEngine
         }
         public bool isDone => m_Task.IsCompleted;
         void Wait() => m_Task.Wait();
+        // A coroutine that yields the request gets the time it needs, as real frames would give it.
+        internal bool Finish() { Wait(); return true; }
         public byte[] bytes { get { Wait(); return m_Bytes; } }
         public string text { get { Wait(); return Encoding.UTF8.GetString(m_Bytes); } }
         public string error { get { Wait(); return m_Error; } }

@@ -232,7 +232,7 @@ namespace UnityEngine
         {
             WaitForSeconds _ => Time.time >= c.m_WaitUntil - 1e-4f,
             Coroutine n => n.m_Done,
-            WWW w => w.isDone,
+            WWW w => w.Finish(),
             AsyncOperation a => a.isDone,
             _ => true,
         };

@@ -238,6 +238,7 @@ namespace Zaltabex.Core
 			ui.search.libraryUI = ui.libraryUI;
 			ui.search.input = Input(searchGO, "SearchInput");
 			ui.search.clearButton = Button(searchGO, "ClearSearchButton", "clear");
+			ui.search.clearButton.gameObject.SetActive(false);
 			EventDelegate.Add(ui.search.input.onChange, ui.search.OnInputChange);
 
 			GameObject saves = Child(side, "Saves");

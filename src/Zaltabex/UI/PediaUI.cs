@@ -182,8 +182,7 @@ namespace Zaltabex.UI
         /// <param name="on">The requested state.</param>
         public void SwitchVideoPlayer(bool on)
         {
-            // Hides the toolbar whatever the argument.
-            videoViewerToolbar.SetActive(false);
+            videoViewerToolbar.SetActive(on);
         }
 
         /// <summary>
