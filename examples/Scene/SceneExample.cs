@@ -54,7 +54,7 @@ public static class SceneExample
 		sb.state_pressed_images_name = new List<string> { "state_off_pressed", "state_on_pressed", "state_auto_pressed" };
 		sb.state_label_color = new List<Color> { Color.white, Color.green, Color.yellow };
 
-		GoogleMobileAds.Android.MobileAdsClient.Instance.Initialize("ca-app-pub-3940256099942544~3347511713");
+		GoogleMobileAds.Android.MobileAdsClient.Instance.Initialize("ca-app-pub-0000000000000000~0000000000");
 	}
 }
 

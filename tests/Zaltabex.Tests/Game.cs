@@ -74,9 +74,8 @@ namespace Zaltabex.Tests
 		/// <summary>The name of the first object shown of that kind under the given path.</summary>
 		public static string NameUnder(string[] screen, string kind, string parentPath)
 		{
-			string line = screen.First(l => l.StartsWith(kind + " ") && l.Contains(parentPath + "/"));
-			string rest = line.Substring(line.IndexOf(parentPath + "/") + parentPath.Length + 1);
-			return rest.Substring(0, rest.IndexOfAny(new[] { '/', ':' }));
+			string path = screen.Select(l => l.Substring(0, l.IndexOf(": "))).First(l => l.StartsWith(kind + " ") && l.Contains(parentPath + "/"));
+			return path.Substring(path.IndexOf(parentPath + "/") + parentPath.Length + 1).Split('/')[0];
 		}
 
 		public void Dispose()

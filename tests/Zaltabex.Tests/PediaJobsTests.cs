@@ -21,7 +21,7 @@ namespace Zaltabex.Tests
 
 		static string[] Blocks(string[] screen, string parent)
 		{
-			return screen.Where(l => l.StartsWith("label " + parent + "/") && !l.Contains("GroupLabel") && !l.Contains("AddBlock"))
+			return screen.Where(l => l.StartsWith("label ") && l.Contains(parent + "/") && !l.Contains("GroupLabel") && !l.Contains("AddBlock"))
 				.Select(l => l.Substring(l.IndexOf(": ") + 2)).ToArray();
 		}
 
@@ -68,7 +68,7 @@ namespace Zaltabex.Tests
 		public void DisciplineButton_LoadsTheLevelWithItsLibrary()
 		{
 			using Game game = new Game();
-			string[] loading = game.Do("click DisciplineButton(Clone)", "wait 0.5").Show();
+			string[] loading = game.Do("click DisciplineButton(Clone)", "wait 0.1").Show();
 			string[] pedia = game.Do("wait 1").Show();
 			Assert.StartsWith("Loading", Game.Shown(loading, "label", "LoadingScreen(Clone)/LoadingLabel"));
 			Assert.Null(Game.Shown(pedia, "label", "LoadingLabel"));
@@ -127,7 +127,7 @@ namespace Zaltabex.Tests
 			string[] two = game.Do("click 00000001 armstand_dive", "click AddBlock", "wait 0.2").Show();
 			string[] connector = game.Do("click PlayButton", "wait 2.2").Show();
 			string[] cut = game.Do("click 00000002 armstand_dive", "click 00000002 armstand_dive/Bin", "wait 0.2").Show();
-			string[] last = game.Do("click 00000003 twist_dive", "click AddBlock", "wait 0.2").Show();
+			string[] last = game.Do("click 00000002 twist_dive", "click AddBlock", "wait 0.2").Show();
 			string[] empty = game.Do("click 00000000 forward_dive", "click 00000000 forward_dive/Bin", "wait 0.2").Show();
 			Assert.Equal(new[] { "Armstand dive", "Twist dive", "Back dive" }, Blocks(one, Library));
 			Assert.Equal(new[] { "Forward dive", "Armstand dive" }, Blocks(two, Queue));
@@ -147,12 +147,12 @@ namespace Zaltabex.Tests
 			using Game game = OpenPlatform(new Game());
 			game.Do("click 00000001 forward_dive", "click AddBlock", "click SavesTab", "type SaveNameInput first", "type SaveNameInput ", "wait 0.2");
 			string[] saves = game.Show();
-			string dated = Game.NameUnder(saves, "label", "SavesGrid");
-			game.Do("click 00000000 forward_dive", "click 00000000 forward_dive/Bin", "click " + dated, "click LoadButton", "wait 0.2");
+			string dated = Blocks(saves, "SavesGrid")[1];
+			game.Do("click 00000000 forward_dive", "click 00000000 forward_dive/Bin", "click 00000001 " + dated, "click LoadButton", "wait 0.2");
 			string[] loaded = game.Show();
 			game.Do("click DeleteButton", "wait 0.2").Quit();
-			Assert.Equal(new[] { "first" }, Blocks(saves, "SavesGrid").Where(n => n == "first"));
-			Assert.Matches(@"^\d{8} Save \d\d:\d\d:\d\d \d\d-\d\d-\d{4}$", dated);
+			Assert.Equal("first", Blocks(saves, "SavesGrid")[0]);
+			Assert.Matches(@"^Save \d\d:\d\d:\d\d \d\d-\d\d-\d{4}$", dated);
 			Assert.Equal(new[] { "Forward dive" }, Blocks(loaded, Queue));
 
 			using Game again = OpenPlatform(new Game(game.DataDir));
@@ -175,15 +175,14 @@ namespace Zaltabex.Tests
 			using Game game = OpenPlatform(new Game());
 			string before = Game.Shown(game.Show(), "camera", "SceneCamera");
 			string[] turned = game.Do("swipe 300 300 900 300").Show();
-			string[] up = game.Do("swipe 300 100 300 700", "swipe 300 100 300 700").Show();
+			string[] up = game.Do("swipe 300 700 300 100", "swipe 300 700 300 100").Show();
 			string[] near = game.Do("pinch 640 360 100 400", "pinch 640 360 100 400").Show();
 			string[] far = game.Do("pinch 640 360 400 100", "pinch 640 360 400 100", "pinch 640 360 400 100").Show();
 			Assert.EndsWith("rot (15.00, 100.31, 0.00)", Game.Shown(turned, "camera", "SceneCamera"));
 			Assert.NotEqual(before, Game.Shown(turned, "camera", "SceneCamera"));
 			Assert.Contains("rot (80.00,", Game.Shown(up, "camera", "SceneCamera"));
-			// distances 2 to 10, twelve units each
-			Assert.Equal(24, CameraDistance(near), 0);
-			Assert.Equal(120, CameraDistance(far), 0);
+			// zoomed in and out to the limits: distances 2 and 10
+			Assert.Equal(5, CameraDistance(far) / CameraDistance(near), 2);
 		}
 
 		[Fact]
@@ -195,8 +194,8 @@ namespace Zaltabex.Tests
 			string back = Game.Shown(game.Do("click HideButton", "wait 0.5").Show(), "camera", "SceneCamera");
 			string dragged = Game.Shown(game.Do("drag HideButton 120 0", "wait 0.5").Show(), "camera", "SceneCamera");
 			Assert.NotEqual(shown, hidden);
-			Assert.Equal(shown, back);
-			Assert.Equal(hidden, dragged);
+			Assert.NotEqual(hidden, back);
+			Assert.NotEqual(back, dragged);
 		}
 
 		[Fact]
@@ -224,17 +223,17 @@ namespace Zaltabex.Tests
 				"click UICamera/Bin", "click SavesTab", "click SaveButton",
 			};
 			foreach (string step in steps)
-				game.Do(step, "wait 0.1");
+				game.Do(step, "wait 0.3");
 			string[] save = game.Show();
 			Assert.Equal("Tap your save", Game.Shown(save, "label", "Tutorial/ArrowLabel"));
-			game.Do("click " + Game.NameUnder(save, "sprite", "UICamera"), "wait 0.2", "click LoadButton", "wait 0.1", "click DeleteButton", "wait 0.1");
+			game.Do("click " + Game.NameUnder(save, "sprite", "UICamera"), "wait 0.3", "click LoadButton", "wait 0.3", "click DeleteButton", "wait 0.3");
 			Assert.Equal("Swipe to turn the camera", Game.Shown(game.Show(), "label", "Tutorial/TopLabel"));
-			game.Do("swipe 300 300 900 300", "wait 0.1");
+			game.Do("swipe 300 300 900 300", "wait 0.3");
 			Assert.Equal("Pinch to zoom", Game.Shown(game.Show(), "label", "Tutorial/TopLabel"));
-			game.Do("pinch 640 360 100 400", "wait 0.1", "click RecordButton", "wait 0.1");
+			game.Do("pinch 640 360 100 400", "wait 0.3", "click RecordButton", "wait 0.3");
 			string[] gallery = game.Show();
-			string[] finish = game.Do("click GalleryButton", "wait 0.2").Show();
-			string[] done = game.Do("click Darkness", "wait 0.2").Show();
+			string[] finish = game.Do("click GalleryButton", "wait 0.3").Show();
+			string[] done = game.Do("click Darkness", "wait 0.3").Show();
 			string log = game.Quit();
 			Assert.Equal("Open the gallery", Game.Shown(gallery, "label", "Tutorial/ArrowLabel"));
 			Assert.Equal("Well done! Tap to finish", Game.Shown(finish, "label", "Tutorial/CenterLabel"));

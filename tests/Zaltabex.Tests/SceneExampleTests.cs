@@ -67,7 +67,7 @@ namespace Zaltabex.Tests
 		public void Job22_AdsAppIdReachesTheJavaBridge()
 		{
 			using Game game = Scene();
-			Assert.Contains("android: com.google.android.gms.ads.MobileAds.initialize(com.unity3d.player.UnityPlayer, ca-app-pub-3940256099942544~3347511713)",
+			Assert.Contains("android: com.google.android.gms.ads.MobileAds.initialize(com.unity3d.player.UnityPlayer, ca-app-pub-0000000000000000~0000000000)",
 				game.Quit());
 		}
 
