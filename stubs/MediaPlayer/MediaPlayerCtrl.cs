@@ -71,11 +71,14 @@ public class MediaPlayerCtrl : MonoBehaviour, IMediaPlayer
 		if (state == State.NotReady) return;
 		if (state == State.End) position = 0;
 		state = State.Playing;
+		Debug.Log("MediaPlayerCtrl: Play at " + GetSeekPosition() + " ms");
 	}
 
 	public void Pause()
 	{
-		if (state == State.Playing) state = State.Paused;
+		if (state != State.Playing) return;
+		state = State.Paused;
+		Debug.Log("MediaPlayerCtrl: Pause at " + GetSeekPosition() + " ms");
 	}
 
 	public void UnLoad()
@@ -108,6 +111,7 @@ public class MediaPlayerCtrl : MonoBehaviour, IMediaPlayer
 	public void SetSeekPosition(int position)
 	{
 		if (state != State.NotReady) this.position = Mathf.Clamp(position, 0, Duration);
+		Debug.Log("MediaPlayerCtrl: Seek to " + GetSeekPosition() + " ms");
 	}
 
 	public Texture2D GetVideoTexture()

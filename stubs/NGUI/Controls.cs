@@ -49,6 +49,9 @@ public class UIPopupList : MonoBehaviour
 	public List<string> items = new List<string>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
+	// Shows the selection.
+	public UILabel textLabel;
+
 	[SerializeField] string mSelection;
 
 	// A new value fires onChange with current set to this list.
@@ -59,11 +62,46 @@ public class UIPopupList : MonoBehaviour
 		{
 			if (mSelection == value) return;
 			mSelection = value;
+			if (textLabel != null) textLabel.text = value;
 			UIPopupList previous = current;
 			current = this;
 			try { EventDelegate.Execute(onChange); }
 			finally { current = previous; }
 		}
+	}
+
+	GameObject mOpen;
+
+	// A tap opens the list of items (a child per item, named and labelled by it) or closes it.
+	void OnClick()
+	{
+		if (mOpen != null) { Close(); return; }
+		mOpen = NGUITools.AddChild<UIPanel>(gameObject).gameObject;
+		foreach (string item in items)
+		{
+			UILabel label = NGUITools.AddChild<UILabel>(mOpen);
+			label.name = item;
+			label.text = item;
+			label.gameObject.AddComponent<UIPopupListItem>().list = this;
+		}
+	}
+
+	internal void Close()
+	{
+		Destroy(mOpen);
+		mOpen = null;
+	}
+}
+
+// One item of an open popup list: a tap selects it.
+public class UIPopupListItem : MonoBehaviour
+{
+	public UIPopupList list;
+
+	void OnClick()
+	{
+		list.value = name;
+		list.Close();
 	}
 }
 

@@ -111,16 +111,19 @@ static class Commands
         return string.Join("/", names);
     }
 
-    // PATH: names joined with '/', matched against the end of the hierarchy path; first active match.
+    // PATH: names joined with '/', matched against the end of the hierarchy path; first active match,
+    // or the N-th with a trailing [N] (for objects that share a name, such as a prefab's clones).
     public static GameObject Find(string path)
     {
+        int n = 1, open = path.LastIndexOf('[');
+        if (path.EndsWith("]") && open > 0 && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n)) path = path.Substring(0, open);
         var want = path.Split('/');
         foreach (var go in PlayerLoopHost.AllGameObjects())
         {
             if (!go.activeInHierarchy) continue;
             var t = go.transform; int i = want.Length - 1;
             while (i >= 0 && t != null && t.name == want[i]) { t = t.parent; i--; }
-            if (i < 0) return go;
+            if (i < 0 && --n == 0) return go;
         }
         return null;
     }

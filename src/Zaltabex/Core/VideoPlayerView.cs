@@ -23,6 +23,7 @@ namespace Zaltabex.Core
 			root.galleryUIController = root.galleryRoot.AddComponent<UIController>();
 			CategoryController categories = root.galleryRoot.AddComponent<CategoryController>();
 			categories.popupList = SceneViews.Child(root.galleryRoot, "CategoryPopup").AddComponent<UIPopupList>();
+			categories.popupList.textLabel = SceneViews.Label(categories.popupList.gameObject, "Selection");
 			GameObject panel = SceneViews.Child(root.galleryRoot, "GalleryPanel");
 			panel.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 1280, 600);
 			categories.draggablePanel = panel.AddComponent<UIDraggablePanel>();

@@ -74,7 +74,7 @@ namespace Zaltabex.UI
 			base.gameObject.GetComponentInChildren<UISprite>().spriteName = state_images_name[state];
 			// Label colour is optional per state; with fewer colours than images the label keeps
 			// its last colour.
-			if (state_label_color.Count > selection_index)
+			if (state_label_color.Count > state)
 			{
 				base.gameObject.GetComponentInChildren<UILabel>().color = state_label_color[state];
 			}
