@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using Zaltabex.UI;
@@ -27,14 +26,7 @@ namespace Zaltabex.Tests
 			using (Game first = Scene(proxy: "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port))
 			{
 				data = first.DataDir;
-				string[] screen = first.Show();
-				Assert.Equal("", Game.Shown(screen, "label", "ScoreBoard/Line1"));
-				// the frame loop runs faster than the request: wait for it in real time
-				for (int i = 0; i < 100 && Game.Shown(screen, "label", "ScoreBoard/Line1") == ""; i++)
-				{
-					Thread.Sleep(100);
-					screen = first.Do("wait 0.1").Show();
-				}
+				string[] screen = first.Do("wait 0.1").Show();
 				Assert.Equal("ALICE 120", Game.Shown(screen, "label", "ScoreBoard/Line1"));
 				Assert.Equal("BOB 95", Game.Shown(screen, "label", "ScoreBoard/Line2"));
 				first.Quit();
