@@ -30,9 +30,6 @@ namespace Zaltabex.Tests
 			process = Process.Start(info);
 		}
 
-		/// <summary>Everything printed so far.</summary>
-		public string Log { get { return log.ToString(); } }
-
 		public Game Do(params string[] commands)
 		{
 			foreach (string command in commands)
@@ -61,7 +58,7 @@ namespace Zaltabex.Tests
 			process.StandardInput.Close();
 			log.Append(process.StandardOutput.ReadToEnd());
 			process.WaitForExit();
-			return Log;
+			return log.ToString();
 		}
 
 		/// <summary>The value shown for the first line of that kind whose path ends with the given one.</summary>

@@ -36,7 +36,7 @@ namespace Zaltabex.Tests
 			File.WriteAllText(Path.Combine(depot, "depot.example", "textures"), text);
 		}
 
-		static string Banner_(string[] screen) => Game.Shown(screen, "texture", "MainMenu(Clone)/Banners/Banner");
+		static string ShownBanner(string[] screen) => Game.Shown(screen, "texture", "MainMenu(Clone)/Banners/Banner");
 
 		static string[] Cached(Game game) => Directory.GetFiles(game.DataDir, "*.png").Select(Path.GetFileName).ToArray();
 
@@ -47,7 +47,7 @@ namespace Zaltabex.Tests
 			using Game game = new Game(proxy: proxy);
 			string[] menu = game.Do("wait 1").Show();
 			string log = game.Do("click Banner").Quit();
-			Assert.Equal("4x3", Banner_(menu));
+			Assert.Equal("4x3", ShownBanner(menu));
 			Assert.Contains("OpenURL: http://link.example/promo", log);
 			string cached = Assert.Single(Cached(game));
 			Assert.Equal(Line + "," + cached + "\n", File.ReadAllText(Path.Combine(game.DataDir, "TexturesList.lst")));
@@ -67,13 +67,13 @@ namespace Zaltabex.Tests
 
 			server.Stop();
 			using Game away = new Game(first.DataDir, proxy);
-			Assert.Equal("4x3", Banner_(away.Do("wait 1").Show()));
+			Assert.Equal("4x3", ShownBanner(away.Do("wait 1").Show()));
 			away.Quit();
 
 			server = WebServer.Start(depot, port);
 			List(Line.Replace("100,", "200,") + "\n");
 			using Game changed = new Game(first.DataDir, proxy);
-			Assert.Equal("4x3", Banner_(changed.Do("wait 1").Show()));
+			Assert.Equal("4x3", ShownBanner(changed.Do("wait 1").Show()));
 			changed.Quit();
 			string renewed = Assert.Single(Cached(changed));
 			Assert.NotEqual(cached, renewed);
@@ -87,7 +87,7 @@ namespace Zaltabex.Tests
 			string[] menu = game.Do("wait 1").Show();
 			string log = game.Quit();
 			Assert.Contains("[Warning] record [not a texture line] can't be parsed, skipping it...", log);
-			Assert.Equal("4x3", Banner_(menu));
+			Assert.Equal("4x3", ShownBanner(menu));
 		}
 
 		public void Dispose()
