@@ -314,8 +314,11 @@ namespace UnityEngine
         {
             foreach (var fi in Fields(src.GetType())) fi.SetValue(dst, Copy(fi.GetValue(src), fi.FieldType, map, depth));
         }
+        // A serialized array or List is never null in a clone: Unity gives it an empty one.
         static object Copy(object v, Type ft, Dictionary<object, object> map, int depth)
         {
+            if (v == null && ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (v == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
             if (v is string || ft.IsPrimitive || ft.IsEnum) return v;
