@@ -167,6 +167,9 @@ namespace Zaltabex.UI
         /// </summary>
         public void SwitchQueueOn()
         {
+            queue.SetActive(true);
+            saves.SetActive(true);
+            panelSwitcherGO.SetActive(true);
         }
 
         /// <summary>
@@ -174,6 +177,9 @@ namespace Zaltabex.UI
         /// </summary>
         public void SwitchQueueOff()
         {
+            queue.SetActive(false);
+            saves.SetActive(false);
+            panelSwitcherGO.SetActive(false);
         }
 
         /// <summary>
