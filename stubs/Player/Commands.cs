@@ -35,7 +35,11 @@ static class Commands
             {
                 var go = Find(rest);
                 if (go != null) { Send(go, "OnPress", true); Send(go, "OnPress", false); Send(go, "OnClick", null); }
-                else { Warn("no active object at " + rest); PlayerLoopHost.PressGuiButton(rest); }
+                else
+                {
+                    if (!PlayerLoopHost.GuiButtonsDrawn.Contains(rest)) Warn("no active object at " + rest);
+                    PlayerLoopHost.PressGuiButton(rest);
+                }
                 break;
             }
             case "drag":
@@ -60,8 +64,7 @@ static class Commands
                 var go = Find(a[0]);
                 var parts = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 if (go == null) Warn("no active object at " + a[0]);
-                else if (parts.Length > 2) go.SendMessage(parts[1], parts[2]);
-                else go.SendMessage(parts[1]);
+                else go.SendMessage(parts[1], parts.Length > 2 ? parts[2] : "");
                 break;
             }
             case "swipe":
