@@ -11,11 +11,13 @@ public class UIInput : MonoBehaviour
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
+	public UILabel label;
+
 	[SerializeField] string mValue = string.Empty;
 
 	public bool isSelected { get; set; }
 
-	// A new value fires onChange.
+	// A new value is shown in the label and fires onChange.
 	public string value
 	{
 		get { return mValue; }
@@ -24,6 +26,7 @@ public class UIInput : MonoBehaviour
 			if (value == null) value = string.Empty;
 			if (mValue == value) return;
 			mValue = value;
+			if (label != null) label.text = value;
 			Run(onChange);
 		}
 	}

@@ -173,8 +173,9 @@ namespace Zaltabex.Core
 		static UIInput Input(GameObject parent, string name)
 		{
 			GameObject go = Child(parent, name);
-			Label(go, "Text");
-			return go.AddComponent<UIInput>();
+			UIInput input = go.AddComponent<UIInput>();
+			input.label = Label(go, "Text");
+			return input;
 		}
 
 		static GameObject PediaScreen(GameObject prefabs)
