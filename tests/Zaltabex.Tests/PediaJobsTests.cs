@@ -93,6 +93,18 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
+		public void DisciplineWithoutQueue_PlaysAMoveWithNoQueueStripOrSaves()
+		{
+			using Game game = new Game();
+			game.Do("click DisciplineButton(Clone)[2]", "wait 1.5", "click BackButton", "wait 0.5", "click DisciplineButton(Clone)[2]", "wait 1.5");
+			string[] finished = game.Do("click 00000002 inward_dive", "wait 3.5").Show();
+			string log = game.Quit();
+			Assert.Null(Game.Shown(finished, "sprite", "Toolbar/PauseButton"));
+			Assert.DoesNotContain(finished, l => l.Contains("PediaUI(Clone)/Queue/") || l.Contains("SavesTab") || l.Contains("SidePanel/Saves/"));
+			Assert.DoesNotContain("Exception", log);
+		}
+
+		[Fact]
 		public void PauseResumeAndSpeed_ChangeThePlayingClip()
 		{
 			using Game game = OpenPlatform(new Game());
