@@ -305,11 +305,12 @@ namespace UnityEngine
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+            if (IsList(t)) return Serializable(t.GetGenericArguments()[0]);
             if (t.IsValueType) return true;
             return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
                 && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
         }
+        static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
         {
             foreach (var fi in Fields(src.GetType())) fi.SetValue(dst, Copy(fi.GetValue(src), fi.FieldType, map, depth));
@@ -318,7 +319,7 @@ namespace UnityEngine
         static object Copy(object v, Type ft, Dictionary<object, object> map, int depth)
         {
             if (v == null && ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-            if (v == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (v == null && IsList(ft)) return Activator.CreateInstance(ft);
             if (v == null) return null;
             if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
             if (v is string || ft.IsPrimitive || ft.IsEnum) return v;
@@ -329,7 +330,7 @@ namespace UnityEngine
                 for (int i = 0; i < arr.Length; i++) na.SetValue(Copy(arr.GetValue(i), et, map, depth), i);
                 return na;
             }
-            if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            if (v is IList list && IsList(v.GetType()))
             {
                 var et = v.GetType().GetGenericArguments()[0];
                 var nl = (IList)Activator.CreateInstance(v.GetType());
