@@ -67,10 +67,13 @@ public class GalleryItem : MonoBehaviour
 			{ 
 				
 				var www = new WWW (thumbPath);
-                _material = new Material(Shader.Find(TEXTURE_SHADER_NAME));
+                // One material per tile; each load replaces (and frees) the previous texture.
+                if (_material == null) _material = new Material(Shader.Find(TEXTURE_SHADER_NAME));
                 ut.material = _material;
                 yield return www;
+                Destroy(ut.material.mainTexture);
                 ut.material.mainTexture = www.texture;
+                www.Dispose();
                 ut.MakePixelPerfect();
 				ut.depth = 11;
                 Vector2 _size = new Vector2 (ut.width, ut.height);

@@ -186,6 +186,8 @@ namespace UnityEngine
         public string text { get { Wait(); return Encoding.UTF8.GetString(m_Bytes); } }
         public string error { get { Wait(); return m_Error; } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+        // Releases the downloaded data.
+        public void Dispose() { Wait(); m_Bytes = new byte[0]; }
     }
 
     // The Java side is absent: calls print what was asked; object results are new plain objects.

@@ -89,6 +89,18 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
+		public void Gallery_DeletingTheLastMissingVideo_LeavesNoCategory()
+		{
+			string path = Video("gone.mp4");
+			using Game game = Record(Open(new Game(), 1), path);
+			File.Delete(path);
+			string[] none = game.Do("click GalleryButton", "wait 0.5", "click GalleryItem(Clone)", $"send {Player} AlertYes", "wait 0.2").Show();
+			game.Quit();
+			Assert.Empty(Categories(none));
+			Assert.Empty(GalleryEntries(game));
+		}
+
+		[Fact]
 		public void Player_PlaysSeeksListsMovesAndDeletes()
 		{
 			string path = Video("dive.mp4");
