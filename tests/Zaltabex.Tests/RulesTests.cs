@@ -4,7 +4,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
+using UnityExtensions.NodeSystem;
+using UnityExtensions.UniversalInputController;
 using Xunit;
 using Zaltabex.Core;
 using Zaltabex.Keepers;
@@ -105,6 +108,64 @@ namespace Zaltabex.Tests
 
 			Assert.Equal(new[] { "Tennis" }, loaded.unsavedGamesPerDiscipline.Keys);
 			Assert.Equal(new[] { "Tennis" }, loaded.savedGamesPerDiscipline.Keys);
+		}
+
+		[Fact]
+		public void Pause_PutsTheDataOnDisk_ForAPausedAppMayBeKilledWithoutQuit()
+		{
+			SceneStart.Load();
+			PlayerLoopHost.RunFrame();
+			PlayerLoopHost.RunFrame();
+			PlayerLoopHost.AllGameObjects().First(g => g.name == "LanguageButton" && g.activeInHierarchy).SendMessage("OnClick");
+
+			UnityEngine.Object.FindObjectsOfType<Engine>()[0].gameObject.SendMessage("OnApplicationPause", true);
+
+			var prefs = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(DataDir, "playerprefs.json")));
+			Assert.Equal("DE", prefs["LocaleID"]);
+		}
+	}
+
+	public class NodeSystemRules : EngineTest
+	{
+		[Fact]
+		public void ADuplicateController_IsRemoved_AndTheNodesAStateNeedsStay()
+		{
+			NodesController.IsQuittingNodeSystem = false;
+			DataStorageNode storage = NodesController.GetExistingNodeOrCreateNew<DataStorageNode>();
+			PlayerLoopHost.RunFrame();
+			new GameObject("second").AddComponent<NodesController>();
+			PlayerLoopHost.RunFrame();
+
+			NodesController.SetStateAndCloseAllOptionalNodes(NodesControllerStates.MainMenuScreen);
+			PlayerLoopHost.RunFrame();
+
+			Assert.True(storage);
+		}
+
+		class Receiver : iUserInputReceiver
+		{
+			public byte UniversalInputSubscriberPriority { get; set; }
+			public bool leaves;
+			public int frames;
+			public void HandleUserInputs(List<ScreenHit> ScreenHits, List<KeyboardHit> KeyboardHits) => HandleUserInputsNone();
+			public void HandleUserInputsNone()
+			{
+				frames++;
+				if (leaves) InputController.UnsubscribeMe(this);
+			}
+		}
+
+		[Fact]
+		public void AReceiverLeavingInItsHandler_StopsGettingInput_TheOthersKeepIt()
+		{
+			Receiver first = new Receiver { UniversalInputSubscriberPriority = 0, leaves = true }, second = new Receiver { UniversalInputSubscriberPriority = 1 };
+			InputController.SubscribeMe(first);
+			InputController.SubscribeMe(second);
+
+			PlayerLoopHost.RunFrame();
+			PlayerLoopHost.RunFrame();
+
+			Assert.Equal((1, 2), (first.frames, second.frames));
 		}
 	}
 
@@ -217,6 +278,24 @@ namespace Zaltabex.Tests
 		}
 	}
 
+	public class AnimationGraphRules : EngineTest
+	{
+		static AnimationData Anim(string id, int start, int end, bool secondary = false) =>
+			new AnimationData { animationID = id, startPose = start, endPose = end, secondary = secondary };
+
+		[Fact]
+		public void Packs_LinkAtTheFirstMovesEndPose_AndSkipWhatNothingCanFollow()
+		{
+			AnimationGraphNode node = Node<AnimationGraphNode>();
+			// P01 primary 0 -> 1; connectors S12 to 2 (where P22 starts) and S13 to 3 (nothing starts there)
+			node.Initialize(new[] { Anim("P01", 0, 1), Anim("S12", 1, 2, true), Anim("S13", 1, 3, true), Anim("P22", 2, 2) }, null);
+			static string[] Ids(List<AnimationPack> packs) => packs.Select(p => string.Join(">", p.animations.Select(a => a.animationID))).ToArray();
+
+			Assert.Equal(new[] { "P01>S12", "P01>S13" }, Ids(node.GetAnimationPacks(true)));
+			Assert.Equal(new[] { "S12>P22" }, Ids(node.GetAnimationPacks(false)));
+		}
+	}
+
 	public class DataStorageRules : EngineTest
 	{
 		readonly DataStorageNode node = Node<DataStorageNode>();
@@ -291,6 +370,15 @@ namespace Zaltabex.Tests
 			Assert.Equal("current2", LocalizationNode.GetString("t2"));
 			Assert.Equal("other3", LocalizationNode.GetString("t3"));
 			Assert.Equal("t4: TEXT_NOT_FOUND", LocalizationNode.GetString("t4"));
+		}
+
+		[Fact]
+		public void GetString_OfADisciplineWithNoTexts_MarksTheMiss()
+		{
+			node.Initialize(new[] { Common("t1", "common") }, null, lang);
+			node.SetCurrentDisciplineID("D" + Guid.NewGuid().ToString("N"));
+
+			Assert.Equal("t1: TEXT_NOT_FOUND", LocalizationNode.GetString("t1", false));
 		}
 
 		[Fact]

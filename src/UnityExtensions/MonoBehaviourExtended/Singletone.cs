@@ -9,7 +9,7 @@ namespace UnityExtensions.MonoBehaviourExtended
 	/// </summary>
 	public class Singletone<T> : WithCachedComponents where T : MonoBehaviour
 	{
-		private static T _instance;
+		protected static T _instance;
 
 		protected static T instance
 		{

@@ -85,9 +85,10 @@ namespace UnityExtensions.NodeSystem {
 		void OnDestroy () {
 			Debug.Log("NodesController is <color=orange>destroying</color>...");
 
-			// Set on destroy and on quit so that nodes torn down afterwards skip the "should be
-			// ON" error.
-			IsQuittingNodeSystem = true;
+			// Set on destroy of the registered controller and on quit so that nodes torn down
+			// afterwards skip the "should be ON" error; a duplicate removed in Awake leaves it as is.
+			if(_instance == this)
+				IsQuittingNodeSystem = true;
 		}
 
 		void OnApplicationQuit () {

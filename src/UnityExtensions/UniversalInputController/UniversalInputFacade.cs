@@ -181,7 +181,8 @@ namespace UnityExtensions.UniversalInputController
 			// Object with highest priority recieves hits first, then resulted hits are grabbed from hits list,
 			// and other objects receive remains. If near object grabbed one of the hit, it is marked as grabbed,
 			// and so it is visible to objects with lower priority, which hit is grabbed by near object.
-			foreach(var subscriber in subscribers)
+			// A copy is walked, so a receiver may subscribe or unsubscribe from inside its handler.
+			foreach(var subscriber in subscribers.ToArray())
 			{
 				if (subscriber == null)
 				{

@@ -83,7 +83,13 @@ namespace Zaltabex.Core
         void OnApplicationPause(bool isPaused)
         {   
             Debug.Log("Flurry - " + (isPaused ? "end" : "start") + " session");
-          
+            // a paused app may be killed without OnApplicationQuit: keep the data on disk now
+            if (isPaused)
+            {
+                RemeberUnsavedQueue();
+                SaveGameData();
+                PlayerPrefs.Save();
+            }
         }
 
         void OnApplicationQuit()
@@ -414,6 +420,7 @@ namespace Zaltabex.Core
         IEnumerator f_ShowVideoPlayerCommon(Action callAfterInit, bool hidePediaUI)
         {
             // save state
+            RemeberUnsavedQueue();
             SaveGameData();
 
             Action onButtonBackPressed = () => 

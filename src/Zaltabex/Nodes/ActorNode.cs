@@ -97,8 +97,9 @@ namespace Zaltabex.Nodes
         internal void Stop()
         {
             // A fresh ID matches no running queue, so the current loop exits without reporting
-            // Finished.
+            // Finished; the clip it was playing is stopped too.
             this.currentlyPlayingQueueID = Guid.NewGuid();
+            this.actorAnimation.Stop();
         }
 
         internal void PlayAnimationPack(string[] animationsQueue, bool startPlayFromLastQueueItem = false)

@@ -96,14 +96,15 @@ namespace Zaltabex.Nodes
             {
                 // Packs are always two links. A secondary first link is followed by every
                 // animation starting at its end pose, grouped by the second link; a primary first
-                // link is followed by a secondary starting at the same pose, grouped by the first
-                // link.
+                // link is followed by a secondary starting at its end pose, grouped by the first
+                // link. A first link whose end pose nothing starts from makes no pack.
                 if (data1.secondary)
                 {
                     if (!endsWithSecondary)
                     {
-                        // Throws when nothing starts at this end pose.
-                        List<AnimationData> endAnimations = startPoseCatalogue[data1.endPose];
+                        List<AnimationData> endAnimations;
+                        if (!startPoseCatalogue.TryGetValue(data1.endPose, out endAnimations))
+                            continue;
                         foreach (AnimationData data2 in endAnimations)
                         {
                             animationPacks.Add(new AnimationPack(new List<AnimationData> { data1, data2 }, true, data2.group));
@@ -118,9 +119,9 @@ namespace Zaltabex.Nodes
                 {
                     if (endsWithSecondary)
                     {
-                        // Uses the start pose of the first link, not its end pose, so the
-                        // secondary is taken from the pose the primary began at.
-                        List<AnimationData> endAnimations = GetSecondaryAnimations(data1.startPose);
+                        if (!startPoseCatalogue.ContainsKey(data1.endPose))
+                            continue;
+                        List<AnimationData> endAnimations = GetSecondaryAnimations(data1.endPose);
                         foreach (AnimationData data2 in endAnimations)
                         {
                             animationPacks.Add(new AnimationPack(new List<AnimationData> { data1, data2 }, true, data1.group));
@@ -197,7 +198,7 @@ namespace Zaltabex.Nodes
             // Empty and single-item queues count as connected.
             if (queue.Length < 2) return true;
 
-            // Only the first Length-1 entries are checked for membership in the catalogue.
+            // Every entry must be in the catalogue; the last one is checked after the loop.
             for (int i = 0; i < queue.Length - 1; i++)
             {
                 if (!animations.Contains(queue[i]))
@@ -207,7 +208,7 @@ namespace Zaltabex.Nodes
                     return false;
             }
 
-            return true;
+            return animations.Contains(queue[queue.Length - 1]);
         }
         internal List<AnimationData> GetSecondaryAnimations(int startPose)
         {

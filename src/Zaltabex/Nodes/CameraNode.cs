@@ -54,9 +54,9 @@ namespace Zaltabex.Nodes
 			Action<CameraViewChanged> onCameraViewChanged)
 		{
 			this.cameraFocusPoint = cameraFocusPoint;
-			this.currentXAngle = cameraAngle.x;
-			this.currentYAngle = cameraAngle.y;
-			this.currentDistance = cameraDistance;
+			this.currentXAngle = _currentXAngle = cameraAngle.x;
+			this.currentYAngle = _currentYAngle = cameraAngle.y;
+			this.currentDistance = _currentDistance = cameraDistance;
 			this.minDistance = minCameraDistance;
 			this.maxDistance = maxCameraDistance;
 			this.onCameraViewChanged = onCameraViewChanged;
@@ -109,8 +109,8 @@ namespace Zaltabex.Nodes
 			cameraTrasform.position = cameraFocusPoint.position + (rotatedDirectionVector * targetDistance);
 
 			// Reports relative zoom change (e.g. 5 to 10 gives 1) and angle change, with yaw
-			// wrapped into 0..180 so 350 to 10 counts as 20. On the first frame the previous
-			// values are zero, so the distance ratio divides by zero.
+			// wrapped into 0..180 so 350 to 10 counts as 20. The previous values start as the
+			// initial view, so the first frame reports no change.
 			onCameraViewChanged(new CameraViewChanged((_currentDistance > currentDistance ? _currentDistance / currentDistance : currentDistance / _currentDistance) - 1,
 				Mathf.Abs(Mathf.Repeat(_currentYAngle - currentYAngle - 180, 360) - 180) + Mathf.Abs(_currentXAngle - currentXAngle)));
 

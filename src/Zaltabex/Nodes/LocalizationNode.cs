@@ -28,10 +28,10 @@ namespace Zaltabex.Nodes
         {
             LocalizationNode.currentLanguage = currentLanguage;
 
-            // An empty common list returns early, so tutorial texts are then never loaded.
+            // An empty common list loads no common texts; tutorial texts are still loaded below.
             if (commonLocalization == null || commonLocalization.Length == 0)
             {
-                return;
+                commonLocalization = new LocalizationInfo[0];
             }
 
             for (int i = 0; i < commonLocalization.Length; i++)
@@ -164,7 +164,7 @@ namespace Zaltabex.Nodes
             {
                 return commonTexts[currentLanguage][TextID];
             }
-            else if (texts.ContainsKey(currentDisciplineID) && texts[currentDisciplineID].ContainsKey(currentLanguage) && texts[currentDisciplineID][currentLanguage].ContainsKey(TextID))
+            else if (currentDisciplineID != null && texts.ContainsKey(currentDisciplineID) && texts[currentDisciplineID].ContainsKey(currentLanguage) && texts[currentDisciplineID][currentLanguage].ContainsKey(TextID))
             {
                 return texts[currentDisciplineID][currentLanguage][TextID];
             }
@@ -194,7 +194,7 @@ namespace Zaltabex.Nodes
                     result = commonTexts[currentLanguage][TextID];
                 }
             }
-            else if (texts[currentDisciplineID].ContainsKey(currentLanguage) && texts[currentDisciplineID][currentLanguage].ContainsKey(TextID))
+            else if (currentDisciplineID != null && texts.ContainsKey(currentDisciplineID) && texts[currentDisciplineID].ContainsKey(currentLanguage) && texts[currentDisciplineID][currentLanguage].ContainsKey(TextID))
             {
                 result = texts[currentDisciplineID][currentLanguage][TextID];
             }

@@ -66,6 +66,7 @@ namespace Zaltabex.Nodes
                     parsedTexturesDataFromServer = ParseTexturesData(www.bytes);
                     newListFromWebLoadedOK = true;
                 }
+                www.Dispose();
             }
             yield return null;
             string localFilePathToStoreTexturesList = Application.persistentDataPath + "/" + LocalFileNameToStoreTexturesList;
@@ -154,6 +155,7 @@ namespace Zaltabex.Nodes
                             {
                                 fileBody = new byte[0];
                             }
+                            www.Dispose();
                         }
 
                         if (fileBody.Length > 0)

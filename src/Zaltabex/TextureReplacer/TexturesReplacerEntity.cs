@@ -43,8 +43,8 @@ namespace Zaltabex.TextureReplacer
 
         internal void GenerateCacheName()
         {
-            int lastDotPosition = textureURL.LastIndexOf('.');
-            string imageExtension = lastDotPosition > 0 ? textureURL.Substring(lastDotPosition) : string.Empty;
+            // the extension of the last path segment, without a query or fragment
+            string imageExtension = System.IO.Path.GetExtension(textureURL.Split('?', '#')[0]);
             cacheName = string.Format("{0}{1}", Guid.NewGuid(), imageExtension);
 
         }
