@@ -205,9 +205,12 @@ namespace Zaltabex.Tests
 			string hidden = Game.Shown(game.Do("click HideButton", "wait 0.5").Show(), "camera", "SceneCamera");
 			string back = Game.Shown(game.Do("click HideButton", "wait 0.5").Show(), "camera", "SceneCamera");
 			string dragged = Game.Shown(game.Do("drag HideButton 120 0", "wait 0.5").Show(), "camera", "SceneCamera");
+			// hidden while the pedia screen is away (the recorder, cancelled), the panel still comes back
+			string afterRecorder = Game.Shown(game.Do("click RecordButton", "wait 0.3", "send VideoPlayer(Clone) JavaCanceled -", "wait 0.5", "click HideButton", "wait 0.5").Show(), "camera", "SceneCamera");
 			Assert.NotEqual(shown, hidden);
 			Assert.NotEqual(hidden, back);
 			Assert.NotEqual(back, dragged);
+			Assert.Equal(back, afterRecorder);
 		}
 
 		[Fact]

@@ -91,20 +91,38 @@ namespace Zaltabex.Tests
 	[CollectionDefinition("SceneInProcess", DisableParallelization = true)]
 	public class SceneInProcess { }
 
-	/// <summary>Job 24 in process: `show` reports neither meshes nor widget sizes.</summary>
+	/// <summary>Jobs 24 and 25 in process: `show` reports neither meshes, widget sizes nor label colours.</summary>
 	[Collection("SceneInProcess")]
 	public class SceneExampleInProcessTests
 	{
-		[Fact]
-		public void Job24_GradientQuadIsBuilt_BackgroundFollowsTheScreen()
+		static void Place()
 		{
 			PlayerLoopHost.Reset();
 			PlayerLoopHost.SetDataPath(Directory.CreateTempSubdirectory("scene").FullName);
+			SceneExample.Place();
+			UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectsOfType<ScoreBoard>()[0]); // no request from here
+			PlayerLoopHost.RunFrame();
+		}
+
+		[Fact]
+		public void Job25_SelectableButton_WrappingBackGivesTheFirstStatesLabelColour()
+		{
 			try
 			{
-				SceneExample.Place();
-				UnityEngine.Object.DestroyImmediate(UnityEngine.Object.FindObjectsOfType<ScoreBoard>()[0]); // no request from here
-				PlayerLoopHost.RunFrame();
+				Place();
+				GameObject button = UnityEngine.Object.FindObjectsOfType<SelectableButton>()[0].gameObject;
+				for (int click = 0; click < 3; click++) button.SendMessage("OnClick");
+				Assert.Equal(Color.white, button.GetComponentInChildren<UILabel>().color);
+			}
+			finally { PlayerLoopHost.Reset(); }
+		}
+
+		[Fact]
+		public void Job24_GradientQuadIsBuilt_BackgroundFollowsTheScreen()
+		{
+			try
+			{
+				Place();
 				Mesh quad = UnityEngine.Object.FindObjectsOfType<GradientBackground>()[0].GetComponent<MeshFilter>().mesh;
 				Assert.Equal(4, quad.vertices.Length);
 				Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, quad.triangles);

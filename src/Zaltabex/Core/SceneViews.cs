@@ -262,7 +262,7 @@ namespace Zaltabex.Core
 			ui.queueUI = queue.AddComponent<QueueUI>();
 			ui.queueUI.uiCamera = ui.cam;
 			ui.queueUI.addButtonOnPadding = 260;
-			ui.queueUI.draggablePanel = Draggable<PaddedDraggablePanel>(queue, "QueuePanel", new Vector3(1, 0, 0), new Vector4(-640, 0, 1280, 125));
+			ui.queueUI.draggablePanel = Draggable<PaddedDraggablePanel>(queue, "QueuePanel", new Vector3(1, 0, 0), new Vector4(0, 0, 1280, 125));
 			ui.queueUI.uiPanel = ui.queueUI.draggablePanel.GetComponent<UIPanel>();
 			ui.queueUI.queueParent = Child(ui.queueUI.draggablePanel.gameObject, "QueueGrid");
 			ui.queueUI.queueParentTransform = ui.queueUI.queueParent.transform;

@@ -29,7 +29,9 @@ namespace Zaltabex.UI
 
         void OnEnable()
         {
-            FillPositions();
+            // Recorded once: re-enabled while hidden or dragged, the panels keep their real origin.
+            if (startPositions == null)
+                FillPositions();
         }
 
         void FillPositions()

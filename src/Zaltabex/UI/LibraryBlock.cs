@@ -36,6 +36,11 @@ namespace Zaltabex.UI
 
         void OnEnable()
         {
+            // OnEnable runs before Start, so an unassigned target is looked up here too.
+            if (target == null)
+            {
+                target = GetComponentInChildren<UISprite>();
+            }
             target.MakePixelPerfect();
         }
 

@@ -142,6 +142,9 @@ namespace Zaltabex.UI
         /// </summary>
         void OnEnable()
         {
+            if (target == null)
+                target = GetComponentInChildren<UISprite>();
+
             if (label == null)
                 label = GetComponentInChildren<UILabel>();
 

@@ -187,8 +187,8 @@ namespace Zaltabex.UI
                 width *= factor;
             }
 
-            // The clip is centred on x = 0 by starting at minus half the width.
-            uiPanel.clipRange = new Vector4(-width * 0.5f, 0, width, 125);
+            // The clip range's x and y are its centre, so the clip is centred on x = 0.
+            uiPanel.clipRange = new Vector4(0, 0, width, 125);
         }
 
         /// <summary>

@@ -91,12 +91,12 @@ namespace Zaltabex.UI
 		public void CreateChildren()
 		{
 			string[] saveNames = getSaveGamesList();
-			// With no saves the old saveBlocks list is kept, so ScrollToSaveBlock may still find
-			// blocks that were destroyed.
+			// The list is emptied even with no saves, so ScrollToSaveBlock never finds destroyed
+			// blocks.
+			saveBlocks = new List<SaveBlock>();
 			if (saveNames.Length != 0)
 			{
 				currentIndex = 0;
-				saveBlocks = new List<SaveBlock>();
 				foreach (string saveName in saveNames)
 				{
 					// Copied so each click delegate captures its own name rather than the loop

@@ -705,7 +705,8 @@ namespace Zaltabex.UI
 			// when the step ends.
 			pediaUI.SetActive(false, pediaUI.backButton.GetComponent<Collider>());
 			// The handler must be removed again; otherwise later camera moves keep adding to
-			// cameraAngle.
+			// cameraAngle. Each step counts from zero.
+			cameraAngle = 0f;
 			Engine.CameraViewChanged += UpdateCameraAngle;
 
 			while (true)
@@ -766,6 +767,7 @@ namespace Zaltabex.UI
 			StartCoroutine(AnimateHands());
 
 			pediaUI.SetActive(false, pediaUI.backButton.GetComponent<Collider>());
+			cameraDistance = 0f;
 			Engine.CameraViewChanged += UpdateCameraDistance;
 
 			while (true)
