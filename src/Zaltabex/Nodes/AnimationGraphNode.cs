@@ -119,8 +119,6 @@ namespace Zaltabex.Nodes
                 {
                     if (endsWithSecondary)
                     {
-                        if (!startPoseCatalogue.ContainsKey(data1.endPose))
-                            continue;
                         List<AnimationData> endAnimations = GetSecondaryAnimations(data1.endPose);
                         foreach (AnimationData data2 in endAnimations)
                         {
@@ -212,7 +210,9 @@ namespace Zaltabex.Nodes
         }
         internal List<AnimationData> GetSecondaryAnimations(int startPose)
         {
-            return startPoseCatalogue[startPose].Where(animationData => animationData.secondary).ToList();
+            // A pose nothing starts from has no secondaries.
+            List<AnimationData> fromPose;
+            return startPoseCatalogue.TryGetValue(startPose, out fromPose) ? fromPose.Where(animationData => animationData.secondary).ToList() : new List<AnimationData>();
         }
 
         internal List<AnimationPack> GetAnimationPacks(bool endsWithSecondary)
