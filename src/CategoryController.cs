@@ -140,7 +140,7 @@ public class CategoryController : MonoBehaviour
 		BetterList<GalleryItemDO> itemsDOList = GalleryApi.getVideoItemsList();
 		foreach(GalleryItemDO itemDO in itemsDOList)
 		{
-			GameObject temp = Instantiate(galleryItemPrefab) as GameObject;
+			GameObject temp = Instantiate(galleryItemPrefab);
 			MakeItem(temp, itemDO);
 		}
 		grid.ResetGridItemsPositions();
@@ -156,7 +156,7 @@ public class CategoryController : MonoBehaviour
 
 	public void CreateItemForced(GalleryItemDO itemDO)
 	{
-		GameObject temp = Instantiate(galleryItemPrefab) as GameObject;
+		GameObject temp = Instantiate(galleryItemPrefab);
 		MakeItem(temp, itemDO);
 	}
 }

@@ -31,7 +31,7 @@ public class CategoryItem : MonoBehaviour
             // this returns null.
             if (_label == null && labelCategoryPrefab != null)
             {
-                GameObject labelGameObj = Instantiate(labelCategoryPrefab) as GameObject;
+                GameObject labelGameObj = Instantiate(labelCategoryPrefab);
                 labelGameObj.transform.parent = transform;
                 _label = labelGameObj.GetComponent<UILabel>();
                 _label.enabled = true;

@@ -24,7 +24,7 @@ public class VideoPlayerMovesList : MonoBehaviour
 		float nextLocation = 0;
 		for(int i = 0; i < names.Length; i++)
 		{
-			VideoPlayerMoveItem item = (Instantiate(MoveItemFab) as GameObject).GetComponent<VideoPlayerMoveItem>();
+			VideoPlayerMoveItem item = Instantiate(MoveItemFab).GetComponent<VideoPlayerMoveItem>();
 			item.transform.parent = transform;
 			item.transform.localPosition = Vector3.down * nextLocation;
 			item.transform.localScale = Vector3.one;

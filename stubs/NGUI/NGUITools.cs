@@ -12,7 +12,7 @@ public static class NGUITools
 	// Instantiates the prefab under the parent at local zero, unit scale, on the parent's layer.
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
+		GameObject go = Object.Instantiate(prefab);
 		Attach(parent, go);
 		return go;
 	}

@@ -290,7 +290,7 @@ namespace Zaltabex.Core
             var pediaUI = NodesController.GetExistingNodeOrCreateNew<PediaUINode>();
             bool useVideoPlayer = SeparatedKeeper.videoPlayer != null;
             bool useGroups = SeparatedKeeper.useGroups;
-            int? globalStartPose = disciplineSelected.QueueStartPoseEnabled ? (int?)disciplineSelected.QueueStartPose : null;
+            int? globalStartPose = disciplineSelected.QueueStartPoseEnabled ? disciplineSelected.QueueStartPose : null;
             pediaUI.Initialize(
                 onPlaySingleAnimationButtonPressed: onPlaySingleAnimationButtonPressed,
                 onTimeScaleChange: onTimeScaleChange,
@@ -318,7 +318,7 @@ namespace Zaltabex.Core
                 Action<AnimationData[]> queueAvailableUpdateHandler = pediaUI.AvailableAnimationsForNextInQueueUpdate;
                 var queueNode = NodesController.GetExistingNodeOrCreateNew<QueueNode>();
                 queueNode.Initialize(
-                    disciplineSelected.QueueStartPoseEnabled ? (int?)disciplineSelected.QueueStartPose : null,
+                    disciplineSelected.QueueStartPoseEnabled ? disciplineSelected.QueueStartPose : null,
                     queueUpdateHandler,
                     queueAvailableUpdateHandler,
                     disciplineSelected.animations,

@@ -26,7 +26,7 @@ namespace Zaltabex.Nodes
         /// </summary>
         protected override void OnFinalGUIStart()
         {
-            loadingScreen = UnityEngine.Object.Instantiate(Engine.SharedResources.loadingScreen) as GameObject;
+            loadingScreen = UnityEngine.Object.Instantiate(Engine.SharedResources.loadingScreen);
         }
 
         protected override void OnFinalGUIFinish()

@@ -46,7 +46,7 @@ namespace Zaltabex.Nodes
             // The atlas is chosen before instantiating so the menu is built with the right art
             // quality.
             SwitchAtlas(useSHD);
-            mainMenuGO = UnityEngine.Object.Instantiate(Engine.SharedResources.mainMenu) as GameObject;
+            mainMenuGO = UnityEngine.Object.Instantiate(Engine.SharedResources.mainMenu);
             mainMenu = mainMenuGO.GetComponent<MainMenu>();
             disciplinesParent = mainMenu.disciplinesParent;
 
@@ -64,7 +64,7 @@ namespace Zaltabex.Nodes
                 // button data.
                 DisciplineButton currentData = mainMenuButtons[i];
 
-                GameObject button = NGUITools.AddChild(disciplinesParent, Engine.SharedResources.mainMenuButton) as GameObject;
+                GameObject button = NGUITools.AddChild(disciplinesParent, Engine.SharedResources.mainMenuButton);
                 button.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
 
                 // placing into grid works not well, so we will do it by ourselves

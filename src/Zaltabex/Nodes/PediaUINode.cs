@@ -189,7 +189,7 @@ namespace Zaltabex.Nodes
 			InputController.SubscribeMe(this, new byte[] { }); // no modifier button parameters required
 			
 			// instantiate the PediaUI
-			pediaUIGO = (GameObject)Instantiate(Zaltabex.Core.Engine.SharedResources.pediaUI);
+			pediaUIGO = Instantiate(Zaltabex.Core.Engine.SharedResources.pediaUI);
 			pediaUI = pediaUIGO.GetComponent<PediaUI>();
 			
 			// assign local links for easier access

@@ -39,7 +39,7 @@ namespace Zaltabex.Nodes
         }
         protected override void OnFinalGUIStart()
         {
-            videoPlayer = (NativePluginController)UnityEngine.Object.Instantiate(SeparatedResources.videoPlayer);
+            videoPlayer = UnityEngine.Object.Instantiate(SeparatedResources.videoPlayer);
             videoPlayerGO = videoPlayer.gameObject;
         }
         protected override void OnFinalGUIFinish()
