@@ -54,7 +54,7 @@ public class CategoryItem : MonoBehaviour
 			{
 				GameObject go = new GameObject();
                 // New grid objects go on layer 8 so the NGUI camera renders them.
-                go.layer = 8; // NGUI UI
+                go.layer = Zaltabex.Lists.Layers.GUI;
 				go.transform.parent = this.transform;
 				go.transform.localScale = new Vector3(1, 1, 1);
                 go.transform.localPosition = new Vector3(0, 0, 0);
@@ -163,7 +163,7 @@ public class CategoryItem : MonoBehaviour
 	public static CategoryItem Create(string id_)
 	{
 		GameObject obj = new GameObject();
-        obj.layer = 8; // NGUI UI
+        obj.layer = Zaltabex.Lists.Layers.GUI;
 		obj.AddComponent<CategoryItem>();
 		CategoryItem component = obj.GetComponent<CategoryItem>();
         component._id = id_;

@@ -184,7 +184,7 @@ namespace Zaltabex.Core
 			go.AddComponent<UIRoot>();
 			PediaUI ui = go.AddComponent<PediaUI>();
 			ui.cam = Child(go, "UICamera").AddComponent<Camera>();
-			ui.cam.cullingMask = 1 << UILayer;
+			ui.cam.cullingMask = Zaltabex.Lists.Layers.Mask_GUI;
 
 			// toolbar
 			GameObject toolbar = Child(go, "Toolbar");

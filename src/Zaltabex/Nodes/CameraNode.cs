@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityExtensions.NodeSystem;
 using UnityExtensions.UniversalInputController;
 using Zaltabex.CustomEventArgs;
+using Zaltabex.Lists;
 using System.Collections.Generic;
 using System;
 
@@ -67,7 +68,7 @@ namespace Zaltabex.Nodes
 			this.cameraInstance = cameraInstance.AddComponent<Camera>();
 			this.cameraInstance.depth = -5;
 			// Renders only layers 0, 1, 2, 4, 9, 16 and 17.
-			this.cameraInstance.cullingMask = (1 << 17) + (1 << 16) + (1 << 9) + (1 << 4) + (1 << 2) + (1 << 1) + (1 << 0);
+			this.cameraInstance.cullingMask = Layers.Mask_SceneCamera;
 		}
 
 		internal void OnViewRectChanged(Rect newRect)
@@ -98,9 +99,9 @@ namespace Zaltabex.Nodes
 			float targetDistance = currentDistance * dummyDistanceCorrector;
 
 			RaycastHit hit;
-			// Layer mask 65553 is layers 0, 4 and 16. On a hit the camera is pulled in to 95% of
-			// the hit distance, so it stays just in front of the obstacle.
-			if (Physics.Raycast(cameraFocusPoint.position, rotatedDirectionVector, out hit, targetDistance, 65553))
+			// On a hit the camera is pulled in to 95% of the hit distance, so it stays just in
+			// front of the obstacle.
+			if (Physics.Raycast(cameraFocusPoint.position, rotatedDirectionVector, out hit, targetDistance, Layers.Mask_CameraBlockGoThrough))
 			{
 				targetDistance = hit.distance * 0.95f;
 			}
@@ -192,7 +193,7 @@ namespace Zaltabex.Nodes
 			RaycastHit hit;
 			// Input that would move the camera into geometry is dropped entirely for this frame,
 			// rather than partly applied.
-			if (Physics.Raycast(cameraFocusPoint.position, rotatedDirectionVector, out hit, corrected2, 65553))
+			if (Physics.Raycast(cameraFocusPoint.position, rotatedDirectionVector, out hit, corrected2, Layers.Mask_CameraBlockGoThrough))
 			{
 				return;
 			}

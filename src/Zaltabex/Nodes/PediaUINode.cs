@@ -581,7 +581,7 @@ namespace Zaltabex.Nodes
 				|| x.HitType == HitTypes.MouseScrollWheel)
 				&& x.HitPhase == HitPhases.Begin).ForEach(x => 
 				{
-					if (Physics.Raycast(cam.ScreenPointToRay(x.ScreenPositionCurrent),100f, 256))
+					if (Physics.Raycast(cam.ScreenPointToRay(x.ScreenPositionCurrent),100f, Layers.Mask_GUI))
 					{
 						x.Grab(this);
 					}

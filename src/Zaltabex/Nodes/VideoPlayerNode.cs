@@ -1,5 +1,6 @@
 using static Zaltabex.Core.Engine;
 using Zaltabex.VideoPlayer;
+using Zaltabex.Lists;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -92,7 +93,7 @@ namespace Zaltabex.Nodes
         {
             ScreenHits.FindAll(x => ((x.HitType == HitTypes.MouseLeft || x.HitType == HitTypes.Touch || x.HitType == HitTypes.MouseScrollWheel) && x.HitPhase == HitPhases.Begin))
                 .ForEach( x => {
-                    if (Physics.Raycast(cam.ScreenPointToRay(x.ScreenPositionCurrent), 100,256))
+                    if (Physics.Raycast(cam.ScreenPointToRay(x.ScreenPositionCurrent), 100,Layers.Mask_GUI))
                     {
                         x.Grab(this);
                     }
