@@ -102,15 +102,15 @@ public class GalleryApi
 	/// </summary>
 	public static float getDurationByVideoPath (string videoID_)
 	{
-		float thumbPath = 0f;
+		float duration = 0f;
 		if (_duration.ContainsKey (videoID_)) {
-			thumbPath = _duration [videoID_];
+			duration = _duration [videoID_];
 		} else {
-			thumbPath = 69f;
-			_duration.Add (videoID_, thumbPath);
+			duration = 69f;
+			_duration.Add (videoID_, duration);
 		}
 
-		return thumbPath;
+		return duration;
 	}
 
 	/// <summary>

@@ -33,10 +33,10 @@ namespace Zaltabex.Nodes
 		Transform cameraTrasform;
 		Vector2 cameraViewRectCenterOffset = Vector2.zero;
 
-		float _currentXAngle;
-		float _currentYAngle;
-		float _currentDistance;
-		Vector2 _cameraViewRectCenterOffset = Vector2.zero;
+		float previousXAngle;
+		float previousYAngle;
+		float previousDistance;
+		Vector2 previousCameraViewRectCenterOffset = Vector2.zero;
 
 		public byte UniversalInputSubscriberPriority
 		{
@@ -55,9 +55,9 @@ namespace Zaltabex.Nodes
 			Action<CameraViewChanged> onCameraViewChanged)
 		{
 			this.cameraFocusPoint = cameraFocusPoint;
-			this.currentXAngle = _currentXAngle = cameraAngle.x;
-			this.currentYAngle = _currentYAngle = cameraAngle.y;
-			this.currentDistance = _currentDistance = cameraDistance;
+			this.currentXAngle = previousXAngle = cameraAngle.x;
+			this.currentYAngle = previousYAngle = cameraAngle.y;
+			this.currentDistance = previousDistance = cameraDistance;
 			this.minDistance = minCameraDistance;
 			this.maxDistance = maxCameraDistance;
 			this.onCameraViewChanged = onCameraViewChanged;
@@ -112,13 +112,13 @@ namespace Zaltabex.Nodes
 			// Reports relative zoom change (e.g. 5 to 10 gives 1) and angle change, with yaw
 			// wrapped into 0..180 so 350 to 10 counts as 20. The previous values start as the
 			// initial view, so the first frame reports no change.
-			onCameraViewChanged(new CameraViewChanged((_currentDistance > currentDistance ? _currentDistance / currentDistance : currentDistance / _currentDistance) - 1,
-				Mathf.Abs(Mathf.Repeat(_currentYAngle - currentYAngle - 180, 360) - 180) + Mathf.Abs(_currentXAngle - currentXAngle)));
+			onCameraViewChanged(new CameraViewChanged((previousDistance > currentDistance ? previousDistance / currentDistance : currentDistance / previousDistance) - 1,
+				Mathf.Abs(Mathf.Repeat(previousYAngle - currentYAngle - 180, 360) - 180) + Mathf.Abs(previousXAngle - currentXAngle)));
 
-			_currentYAngle = currentYAngle;
-			_currentXAngle = currentXAngle;
-			_currentDistance = currentDistance;
-			_cameraViewRectCenterOffset = cameraViewRectCenterOffset;
+			previousYAngle = currentYAngle;
+			previousXAngle = currentXAngle;
+			previousDistance = currentDistance;
+			previousCameraViewRectCenterOffset = cameraViewRectCenterOffset;
 		}
 
 		protected override void OnDebugGUI()
@@ -145,12 +145,12 @@ namespace Zaltabex.Nodes
 
 			// Mouse presses are grabbed at Begin so later Hold events keep belonging to this node.
 			ScreenHits.FindAll(x => x.HitType == HitTypes.MouseLeft && x.HitPhase == HitPhases.Begin).ForEach(x => x.Grab(this));
-			ScreenHit hit0Begin = ScreenHits.Find(x => x.HitType == HitTypes.MouseLeft && x.HitPhase == HitPhases.Hold && x.HitGrabber == this);
+			ScreenHit hit0Hold = ScreenHits.Find(x => x.HitType == HitTypes.MouseLeft && x.HitPhase == HitPhases.Hold && x.HitGrabber == this);
 
-			if (hit0Begin != null)
+			if (hit0Hold != null)
 			{
-				deltaAngleX -= hit0Begin.ViewPortPositionOffsetFromPrevious.y * mouseCamSlideSpeed;
-				deltaAngleY += hit0Begin.ViewPortPositionOffsetFromPrevious.x * mouseCamSlideSpeed;
+				deltaAngleX -= hit0Hold.ViewPortPositionOffsetFromPrevious.y * mouseCamSlideSpeed;
+				deltaAngleY += hit0Hold.ViewPortPositionOffsetFromPrevious.x * mouseCamSlideSpeed;
 			}
 
 			ScreenHits.FindAll(x => x.HitType == HitTypes.MouseScrollWheel).ForEach(x => x.Grab(this));
