@@ -131,7 +131,7 @@ namespace Zaltabex.UI
 			{
 				// Deactivated first because Destroy only takes effect at the end of the frame, so
 				// the old block would otherwise still be shown and counted until then.
-				child.gameObject.SetActive(value: false);
+				child.gameObject.SetActive(false);
 				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}

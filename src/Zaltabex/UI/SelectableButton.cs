@@ -58,7 +58,7 @@ namespace Zaltabex.UI
 			{
 				if (state_pressed_images_name.Count > state)
 				{
-					base.gameObject.GetComponentInChildren<UISprite>().spriteName = state_pressed_images_name[state];
+					gameObject.GetComponentInChildren<UISprite>().spriteName = state_pressed_images_name[state];
 				}
 			}
 			else
@@ -71,12 +71,12 @@ namespace Zaltabex.UI
 		{
 			// Any index past the end falls back to state 0, which gives the cycling wrap.
 			State = ((state_images_name.Count > selection_index) ? selection_index : 0);
-			base.gameObject.GetComponentInChildren<UISprite>().spriteName = state_images_name[state];
+			gameObject.GetComponentInChildren<UISprite>().spriteName = state_images_name[state];
 			// Label colour is optional per state; with fewer colours than images the label keeps
 			// its last colour.
 			if (state_label_color.Count > state)
 			{
-				base.gameObject.GetComponentInChildren<UILabel>().color = state_label_color[state];
+				gameObject.GetComponentInChildren<UILabel>().color = state_label_color[state];
 			}
 		}
 	}
