@@ -6,7 +6,7 @@ using Xunit;
 namespace Zaltabex.Tests
 {
 	/// <summary>
-	/// The pedia's jobs (JOBS.md 1 to 14), each through the README's start and host commands.
+	/// The pedia's jobs, each through the README's start and host commands.
 	/// </summary>
 	public class PediaJobsTests
 	{

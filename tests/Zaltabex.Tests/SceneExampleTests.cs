@@ -8,7 +8,7 @@ using Zaltabex.UI;
 
 namespace Zaltabex.Tests
 {
-	/// <summary>Jobs 16 and 21 to 25: the components the scene example places, driven through its exe.</summary>
+	/// <summary>The components the scene example places, driven through its exe.</summary>
 	public class SceneExampleTests
 	{
 		const string Picker = "android: com.welrovel.galleryPicker.MainActivity.";
@@ -16,7 +16,7 @@ namespace Zaltabex.Tests
 		static Game Scene(string dataDir = null, string proxy = null) => new Game(dataDir, proxy, "Scene");
 
 		[Fact]
-		public void Job16_ScoreBoard_FetchesUpperCasesAndKeepsTheTable()
+		public void ScoreBoard_FetchesUpperCasesAndKeepsTheTable()
 		{
 			string root = Directory.CreateTempSubdirectory("scores").FullName;
 			Directory.CreateDirectory(Path.Combine(root, "scores.example"));
@@ -40,7 +40,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job21_JavaInterop_PicksKeepsThePathAndPlaysIt()
+		public void JavaInterop_PicksKeepsThePathAndPlaysIt()
 		{
 			string data, log;
 			using (Game first = Scene())
@@ -56,7 +56,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job22_AdsAppIdReachesTheJavaBridge()
+		public void AdsAppIdReachesTheJavaBridge()
 		{
 			using Game game = Scene();
 			Assert.Contains("android: com.google.android.gms.ads.MobileAds.initialize(com.unity3d.player.UnityPlayer, ca-app-pub-0000000000000000~0000000000)",
@@ -64,7 +64,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job23_OneSplashPerEntry_BigLegsFirst_SmallHeadFirst()
+		public void OneSplashPerEntry_BigLegsFirst_SmallHeadFirst()
 		{
 			using Game game = Scene();
 			// one cycle of the example's animation: a legs-first dive, then a head-first one
@@ -77,7 +77,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job25_SelectableButton_ClicksCycleItsStates()
+		public void SelectableButton_ClicksCycleItsStates()
 		{
 			using Game game = Scene();
 			Assert.Equal("state_off", Game.Shown(game.Show(), "sprite", "SelectableButton"));
@@ -91,7 +91,7 @@ namespace Zaltabex.Tests
 	[CollectionDefinition("SceneInProcess", DisableParallelization = true)]
 	public class SceneInProcess { }
 
-	/// <summary>Jobs 24 and 25 in process: `show` reports neither meshes, widget sizes nor label colours.</summary>
+	/// <summary>In process, for what `show` does not report: meshes, widget sizes and label colours.</summary>
 	[Collection("SceneInProcess")]
 	public class SceneExampleInProcessTests
 	{
@@ -105,7 +105,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job25_SelectableButton_WrappingBackGivesTheFirstStatesLabelColour()
+		public void SelectableButton_WrappingBackGivesTheFirstStatesLabelColour()
 		{
 			try
 			{
@@ -118,7 +118,7 @@ namespace Zaltabex.Tests
 		}
 
 		[Fact]
-		public void Job24_GradientQuadIsBuilt_BackgroundFollowsTheScreen()
+		public void GradientQuadIsBuilt_BackgroundFollowsTheScreen()
 		{
 			try
 			{

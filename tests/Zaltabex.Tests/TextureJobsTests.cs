@@ -8,7 +8,7 @@ using Xunit;
 namespace Zaltabex.Tests
 {
 	/// <summary>
-	/// The texture replacer (JOBS.md 15): the depot the code names is served by the stub web server,
+	/// The texture replacer: the depot the code names is served by the stub web server,
 	/// reached through http_proxy.
 	/// </summary>
 	public sealed class TextureJobsTests : IDisposable

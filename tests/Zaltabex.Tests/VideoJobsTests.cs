@@ -6,7 +6,7 @@ using Xunit;
 namespace Zaltabex.Tests
 {
 	/// <summary>
-	/// The video player and gallery (JOBS.md 17 to 20), opened from the pedia screen; the native
+	/// The video player and gallery, opened from the pedia screen; the native
 	/// side is played by `send`, the player's buttons by their handlers.
 	/// </summary>
 	public class VideoJobsTests
