@@ -140,8 +140,7 @@ public class CategoryController : MonoBehaviour
 		BetterList<GalleryItemDO> itemsDOList = GalleryApi.getVideoItemsList();
 		foreach(GalleryItemDO itemDO in itemsDOList)
 		{
-			GameObject temp = Instantiate(galleryItemPrefab);
-			MakeItem(temp, itemDO);
+			MakeItem(Instantiate(galleryItemPrefab), itemDO);
 		}
 		grid.ResetGridItemsPositions();
     }
@@ -156,7 +155,6 @@ public class CategoryController : MonoBehaviour
 
 	public void CreateItemForced(GalleryItemDO itemDO)
 	{
-		GameObject temp = Instantiate(galleryItemPrefab);
-		MakeItem(temp, itemDO);
+		MakeItem(Instantiate(galleryItemPrefab), itemDO);
 	}
 }
